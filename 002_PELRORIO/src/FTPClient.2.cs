@@ -79,4 +79,17 @@ namespace PELRORIO
 			get{return now_bytes;}
 		}
 	}
+
+    /// <summary>
+    /// 転送結果
+    /// </summary>
+    public enum FTPTransferResult
+    {
+        Success,
+        Abort
+    }
+
+    public delegate void OnTransferHandler(FTPTransferEventArgs e);
+    public delegate void OnMessageHandler(BaseMessageEventArgs e);
+    public delegate void OnNoopHandler(bool isReady);
 }

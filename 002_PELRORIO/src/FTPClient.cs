@@ -4,6 +4,8 @@ using System.IO;
 
 using System.Net;
 using System.Net.Sockets;
+using System.Configuration;
+using MAIN = insert_excel.Form1;
 
 namespace PELRORIO
 {

@@ -187,4 +187,22 @@ namespace PELRORIO
 		/// </summary>
 		private DateTime date;					//最終更新日
 	}
+
+	/// <summary>
+	/// ファイルの種類
+	/// </summary>
+	public enum FTPFileType
+	{
+		File,
+		Directory
+	}
+
+	/// <summary>
+	/// サーバーのOS: each value is the number of columns of its listing line
+	/// </summary>
+	public enum FTPFileOSType
+	{
+		NT = 4,
+		UNIX = 9
+	}
 }
