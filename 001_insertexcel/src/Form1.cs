@@ -1321,16 +1321,16 @@ namespace insert_excel
 								
 								if(Combo_point.SelectedIndex == 1)
 								{
-									// The first generated code is start number plus one, because
-									// max_count starts at 1. A start of 1 gives O0002, O0003 and
+									// The first generated code is the start number, because
+									// max_count starts at 1. A start of 1 gives O0001, O0002 and
 									// so on. Padding only widens short numbers, so 10000 stays
 									// five digits.
-									Oledbcomm.Parameters.Add("@p" + Listview_office.Items.Count ,"O" +  (ConvertInt64(Textbox_startcode.Text) + max_count).ToString().PadLeft(4,Convert.ToChar("0")));
+									Oledbcomm.Parameters.Add("@p" + Listview_office.Items.Count ,"O" +  (ConvertInt64(Textbox_startcode.Text) + max_count - 1).ToString().PadLeft(4,Convert.ToChar("0")));
 				                    
 								}
 								else
 								{
-									Oledbcomm.Parameters.Add("@p" + Listview_office.Items.Count,"P" +  (ConvertInt64(Textbox_startcode.Text) + max_count).ToString().PadLeft(4,Convert.ToChar("0")));
+									Oledbcomm.Parameters.Add("@p" + Listview_office.Items.Count,"P" +  (ConvertInt64(Textbox_startcode.Text) + max_count - 1).ToString().PadLeft(4,Convert.ToChar("0")));
 
 									
 								}
@@ -1348,13 +1348,13 @@ namespace insert_excel
 							{
 								// These three zeros fill olimit_price, u_num and tcate_use.
 								command_text_input += ",0,0,0";
-								if(anames == false)
-								{
-									command_text_input += ",''";
-								}
 								if(auto_otype == false)
 								{
 									command_text_input  += ",2";
+								}
+								if(anames == false)
+								{
+									command_text_input += ",''";
 								}
 								if(aonamed == false)
 								{
