@@ -461,8 +461,9 @@ namespace PELRORIO
             if (commandSocket == null || !commandSocket.Connected)
             {
                 // Reconnects with fixed credentials and passive mode whenever the command socket
-                // is closed. Every public operation runs this first.
-                Connect("ftpuser", "<FTP_PASSWORD>", "203.0.113.10", 21, true);
+                // is closed, to the host named by FTPHost in App.config. Every public operation
+                // runs this first.
+                Connect("ftpuser", "<FTP_PASSWORD>", ConfigurationManager.AppSettings["FTPHost"], 21, true);
             }
         }
 
@@ -646,11 +647,8 @@ namespace PELRORIO
                 input = new FileStream(filePath, FileMode.Open);
                 if (isREST)
                 {
-                    // The local read position is rounded down to a whole block, while totBytes
-                    // starts at beginByte. For beginByte 1000, reading starts at 512, so bytes 512
-                    // to 999 are sent again and the progress count runs 488 bytes high.
-                    int multi = beginByte / buffer.Length;
-                    input.Seek(multi * (buffer.Length), SeekOrigin.Begin);
+                    // Reading starts at beginByte, where totBytes starts too.
+                    input.Seek(beginByte, SeekOrigin.Begin);
                 }
 
                 try
