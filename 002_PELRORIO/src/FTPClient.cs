@@ -759,7 +759,10 @@ namespace PELRORIO
                     }
                     sendCommand("RETR " + fileName);
                 }
-                if (!(retValue == 125 || retValue == 150))
+                // As in getFileListArray, 226 here means a small file was already sent before its
+                // 150 was read, so no second completion reply is awaited later.
+                bool success = retValue == 226;
+                if (!(retValue == 125 || retValue == 150 || success))
                 {
                     throw new FTPException(FTPExceptionMsg.ERR_DATACONNECTION_OPEN);
                 }
@@ -806,7 +809,10 @@ namespace PELRORIO
                         output.Close();
                         dataSocket.Close();
 
-                        readReply();
+                        if (!success)
+                        {
+                            readReply();
+                        }
                         if (!(retValue == 225 || retValue == 226 || retValue == 250))
                         {
                             throw new FTPException(FTPExceptionMsg.ERR_DOWNLOAD);
