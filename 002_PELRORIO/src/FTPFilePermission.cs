@@ -28,9 +28,18 @@ namespace PELRORIO
             other = permission.Substring(6, 3);
         }
 
+        /// <summary>
+        /// The octal form that FTPClient.Chmod takes, one digit for each part with r = 4, w = 2 and
+        /// x = 1; "rwxr-xr-x" gives "755".
+        /// </summary>
         public string ToNumberString()
         {
-            return null;
+            string number = "";
+            foreach (string part in ToStringArray())
+            {
+                number += (part.IndexOf('r') >= 0 ? 4 : 0) + (part.IndexOf('w') >= 0 ? 2 : 0) + (part.IndexOf('x') >= 0 ? 1 : 0);
+            }
+            return number;
         }
         public override string ToString()
         {
