@@ -1,0 +1,18 @@
+# The tests' FTP server: pyftpdlib on 127.0.0.1, letting APPE follow REST (a resumed upload),
+# as servers such as vsftpd do.  Arguments: port user password folder.
+import sys
+from pyftpdlib.authorizers import DummyAuthorizer
+from pyftpdlib.handlers import FTPHandler
+from pyftpdlib.servers import FTPServer
+
+
+class Handler(FTPHandler):
+    def ftp_APPE(self, file):
+        self._restart_position = 0
+        return FTPHandler.ftp_APPE(self, file)
+
+
+port, user, password, folder = sys.argv[1:5]
+Handler.authorizer = DummyAuthorizer()
+Handler.authorizer.add_user(user, password, folder, perm="elradfmwMT")
+FTPServer(("127.0.0.1", int(port)), Handler).serve_forever()
