@@ -17,9 +17,8 @@ namespace PELRORIO {
         }
 
         public static void getCenterPositionForWindow(Control parent, Form child) {
-            // Parent's Left and Top are in its container's coordinates, so the screen point
-            // includes that offset twice when the parent is nested.
-            Point pos = parent.PointToScreen(new Point(parent.Left, parent.Top));
+            // The parent's client origin on screen.
+            Point pos = parent.PointToScreen(Point.Empty);
             // Without Manual the form ignores Left and Top when shown.
             child.StartPosition = FormStartPosition.Manual;
             child.Left = pos.X + parent.Width / 2 - child.Width / 2;
