@@ -1097,6 +1097,8 @@ namespace insert_excel
 			bool apstock_price  = false;
 			bool apsale_price = false;
 			bool apretail_price = false;
+			// A field like auto_code, so it is set again for each run.
+			auto_otype = false;
 
 
 
