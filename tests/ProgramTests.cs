@@ -162,22 +162,23 @@ public class ProgramTests
 		using(Form1 form = Open(new List<string>()))
 		{
 			Ui.Find<ComboBox>(form, "Combo_point").SelectedIndex = 1;
-			Search(form, Ui.Data("partners.xlsx"), DialogResult.No);
+			Search(form, Ui.Data("partners.xlsx"), DialogResult.Yes);
+			Ui.Find<TextBox>(form, "Textbox_startcode").Text = "11";
+			Ui.Answer(() => Ui.Find<Button>(form, "Btn_o_convert").PerformClick());
+
 			// Only the phone number: the name and the kind take their defaults.
+			Ui.Find<Button>(form, "button1").PerformClick();
 			Ui.Find<ComboBox>(form, "Combo_o_cell").SelectedIndex = 2;
 			Ui.Find<ComboBox>(form, "Combo_o_item").SelectedIndex = 3;
 			Ui.Find<Button>(form, "Btn_o_add").PerformClick();
-			Ui.Answer(() => Ui.Find<Button>(form, "Btn_o_convert").PerformClick());
-
-			Ui.Find<Button>(form, "Button_all_add").PerformClick();
-			Ui.Find<TextBox>(form, "Textbox_startcode").Text = "11";
+			Ui.Find<TextBox>(form, "Textbox_startcode").Text = "1";
 			Ui.Answer(() => Ui.Find<Button>(form, "Btn_o_convert").PerformClick());
 		}
 		List<object[]> rows = db.Rows("select ocode, onames, otype, ophone, onamed from Office");
-		Assert.Equal(new object[] { "O0001", "", 2L, "02-123-4567", "" }, rows[0]);
-		Assert.Equal(new object[] { "O0002", "", 2L, "031-765-4321", "" }, rows[1]);
-		Assert.Equal(new object[] { "O0011", "가나상사", 1L, "02-123-4567", "가나상사" }, rows[2]);
-		Assert.Equal(new object[] { "O0012", "다라유통", 4L, "031-765-4321", "다라유통" }, rows[3]);
+		Assert.Equal(new object[] { "O0011", "가나상사", 1L, "02-123-4567", "가나상사" }, rows[0]);
+		Assert.Equal(new object[] { "O0012", "다라유통", 4L, "031-765-4321", "다라유통" }, rows[1]);
+		Assert.Equal(new object[] { "O0001", "", 2L, "02-123-4567", "" }, rows[2]);
+		Assert.Equal(new object[] { "O0002", "", 2L, "031-765-4321", "" }, rows[3]);
 	}
 
 	[Fact]
