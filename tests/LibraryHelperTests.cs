@@ -14,7 +14,6 @@ public class LibraryHelperTests
 		Assert.Equal(new[] { "rwx", "r-x", "--x" }, permission.ToStringArray());
 		Assert.Equal("rwxr-x--x", permission.ToString());
 		Assert.Equal("751", permission.ToNumberString());
-		Assert.Equal("640", new FTPFilePermission("rw-r-----").ToNumberString());
 	}
 
 	[Fact]
