@@ -78,6 +78,7 @@ public class ProgramTests
 
 			sheets.SelectedIndex = 1;
 			Ui.WaitFor(() => grid.Items.Count == 3);
+			Assert.Equal(new[] { "2", "", "y2", "z2" }, Row(grid, 1));
 			Assert.Equal(new[] { "3", "x3", "y3", "z3" }, Row(grid, 2));
 		}
 	}

@@ -857,12 +857,12 @@ namespace insert_excel
 													dt.Columns.Add("F" + j);
 													for (int i = 1; i <= values.GetLength(0); i++)
 													{
+														if (j == 1) 
+														{ 
+															dt.Rows.Add(dt.NewRow()); 
+														} 
 														if (values[i, j] != null)
 														{
-															if (j == 1) 
-															{ 
-																dt.Rows.Add(dt.NewRow()); 
-															} 
 															dt.Rows[i - 1]["F" + j] = values[i, j]; 
 														} 
 													} 
