@@ -56,6 +56,7 @@ namespace PELRORIO
         private int retValue;
         private string reply; //마지막 리시브받은 1줄의 메시지
         private string mes; //리시브받은 전체 메시지
+        private string nextReply = "";
         private string connMessage; //접속시의 모든 메시지
         private string remotePath;
         private string remoteHost;
@@ -199,15 +200,21 @@ namespace PELRORIO
         }
         private string readLine()
         {
-            mes = "";
+            // A reply that came in the same receive as the previous one is taken first, with no
+            // further receive.
+            mes = nextReply;
+            nextReply = "";
             int bytes;
-            do
+            if (mes == "")
             {
-                // Reads until a receive returns less than a full buffer. A reply that is exactly a
-                // multiple of 512 bytes causes one more blocking read.
-                bytes = commandSocket.Receive(buffer, buffer.Length, 0);
-                mes += encoding.GetString(buffer, 0, bytes);
-            } while (bytes >= buffer.Length); //FTP서버가 다량의 buffer을 전송하였을때 while문을 사용하여 전송받음 (예 : 리눅스의 help의 경우)
+                do
+                {
+                    // Reads until a receive returns less than a full buffer. A reply that is exactly a
+                    // multiple of 512 bytes causes one more blocking read.
+                    bytes = commandSocket.Receive(buffer, buffer.Length, 0);
+                    mes += encoding.GetString(buffer, 0, bytes);
+                } while (bytes >= buffer.Length); //FTP서버가 다량의 buffer을 전송하였을때 while문을 사용하여 전송받음 (예 : 리눅스의 help의 경우)
+            }
 
             // A zero-byte receive means the server closed the connection; the empty string goes
             // back without updating retValue.
@@ -220,6 +227,14 @@ namespace PELRORIO
             // trailing breaks are trimmed so the last element is a real line.
             mes = mes.Replace("\r\r", "\r").TrimEnd('\r', '\n');
             string[] lines = mes.Replace("\n", "").Split('\r');
+            // Lines after the first finished reply belong to the next reply and wait in nextReply.
+            int last = Array.FindIndex(lines, l => l.Length > 3 && l[3] == ' ' && Char.IsDigit(l[0]) && Char.IsDigit(l[1]) && Char.IsDigit(l[2]));
+            if (last >= 0 && last < lines.Length - 1)
+            {
+                nextReply = String.Join("\r\n", lines, last + 1, lines.Length - last - 1);
+                Array.Resize(ref lines, last + 1);
+                mes = String.Join("\r\n", lines);
+            }
 
             foreach (string line in lines)
             {
@@ -759,10 +774,7 @@ namespace PELRORIO
                     }
                     sendCommand("RETR " + fileName);
                 }
-                // As in getFileListArray, 226 here means a small file was already sent before its
-                // 150 was read, so no second completion reply is awaited later.
-                bool success = retValue == 226;
-                if (!(retValue == 125 || retValue == 150 || success))
+                if (!(retValue == 125 || retValue == 150))
                 {
                     throw new FTPException(FTPExceptionMsg.ERR_DATACONNECTION_OPEN);
                 }
@@ -809,10 +821,7 @@ namespace PELRORIO
                         output.Close();
                         dataSocket.Close();
 
-                        if (!success)
-                        {
-                            readReply();
-                        }
+                        readReply();
                         if (!(retValue == 225 || retValue == 226 || retValue == 250))
                         {
                             throw new FTPException(FTPExceptionMsg.ERR_DOWNLOAD);
