@@ -196,7 +196,10 @@ public class FTPClientTests
 		File.WriteAllBytes(Path.Combine(local, name), Bytes(4 * 1024 * 1024));
 		FTPClient ftp = Connect();
 		bool stopped = false;
-		ftp.OnTransfer += e => { if(!stopped && e.NowBytes >= 64 * 1024) { stopped = true; ftp.Stop(); } };
+		// Stopped once the server has received data: before that, pyftpdlib answers ABOR with a
+		// lone 225 and no reply to the STOR.
+		FileInfo stored = new FileInfo(Path.Combine(server.Root, name));
+		ftp.OnTransfer += e => { stored.Refresh(); if(!stopped && stored.Exists && stored.Length > 0) { stopped = true; ftp.Stop(); } };
 
 		Assert.Equal(FTPTransferResult.Abort, ftp.Upload(name, local, 0));
 		Assert.True(new FileInfo(Path.Combine(server.Root, name)).Length < 4 * 1024 * 1024);
