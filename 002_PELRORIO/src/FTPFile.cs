@@ -56,7 +56,7 @@ namespace PELRORIO
         /// </summary>
         /// <param name="array">目的配列</param>
         /// <param name="index">配列のインデックス</param>
-        public void CopyTo(FTPFileCollection[] array, int index)
+        public void CopyTo(FTPFile[] array, int index)
 		{
 			List.CopyTo(array,index);
         }
