@@ -19,10 +19,10 @@ public class FTPClientTests
 		Directory.CreateDirectory(local);
 	}
 
-	FTPClient Connect(bool passive = true)
+	FTPClient Connect(bool passive = true, string user = FtpServer.User)
 	{
 		FTPClient ftp = new FTPClient(null);
-		ftp.Connect(FtpServer.User, FtpServer.Password, FtpServer.Host, FtpServer.Port, passive);
+		ftp.Connect(user, FtpServer.Password, FtpServer.Host, FtpServer.Port, passive);
 		return ftp;
 	}
 
@@ -80,7 +80,9 @@ public class FTPClientTests
 			FTPFileCollection files = ftp.GetFileList(folder);
 			ftp.Disconnect();
 
-			Dictionary<string, FTPFile> byName = files.Cast<FTPFile>().ToDictionary(f => f.Name);
+			FTPFile[] copied = new FTPFile[files.Count];
+			files.CopyTo(copied, 0);
+			Dictionary<string, FTPFile> byName = copied.ToDictionary(f => f.Name);
 			Assert.Equal(new[] { "a b.txt", "link", "sub" }, byName.Keys.OrderBy(n => n));
 			FTPFile file = byName["a b.txt"];
 			Assert.Equal(FTPFileType.File, file.Type);
@@ -177,6 +179,13 @@ public class FTPClientTests
 		Assert.Equal(content, File.ReadAllBytes(Path.Combine(server.Root, name)));
 		Assert.Equal(3000, progress.Last());
 
+		// Where REST is refused, APPE still sends only the bytes after beginByte.
+		FTPClient norest = Connect(user: "norest");
+		File.WriteAllBytes(Path.Combine(server.Root, name), content.Take(1000).ToArray());
+		Assert.Equal(FTPTransferResult.Success, norest.Upload(name, local, 1000));
+		Assert.Equal(content, File.ReadAllBytes(Path.Combine(server.Root, name)));
+		norest.Disconnect();
+
 		string back = Path.Combine(local, "back");
 		Directory.CreateDirectory(back);
 		Assert.Equal(FTPTransferResult.Success, ftp.Download(name, back, 0));
@@ -239,13 +248,18 @@ public class FTPClientTests
 	}
 
 	[Fact]
-	public void A_lost_connection_is_made_again_to_the_server_of_the_setting()
+	public void A_lost_connection_is_made_again_with_the_last_sign_in_and_none_before_a_Connect()
 	{
-		FTPClient ftp = Connect();
+		Assert.Equal(FTPExceptionMsg.NOT_CONNECTED, Assert.Throws<FTPException>(() => new FTPClient(null).Noop()).Message);
+
+		FTPClient ftp = Connect(user: "norest");
+		List<string> messages = new List<string>();
+		ftp.OnMessage += e => messages.Add(e.Message);
 		ftp.Disconnect();
 		Assert.False(ftp.Noop());
 		Assert.True(ftp.IsConnected);
 		Assert.StartsWith("220 ", ftp.WelcomeMessage);
+		Assert.Contains(">> USER norest", messages);
 		ftp.Disconnect();
 	}
 }

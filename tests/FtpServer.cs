@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: AssemblyFixture(typeof(FtpServer))]
 
-// The tests' FTP server (ftpserver.py) on 127.0.0.1:21 with the user FTPClient reconnects as;
+// The tests' FTP server (ftpserver.py) on 127.0.0.1:21 with the tests' users;
 // started once for all tests and ended by its process id.
 public class FtpServer : IDisposable
 {

@@ -4,7 +4,6 @@ using System.IO;
 
 using System.Net;
 using System.Net.Sockets;
-using System.Configuration;
 using MAIN = insert_excel.Form1;
 
 namespace PELRORIO
@@ -60,6 +59,7 @@ namespace PELRORIO
         private string connMessage; //접속시의 모든 메시지
         private string remotePath;
         private string remoteHost;
+        private string remoteUser, remotePass;
         private int remotePort;
         private bool isPassMode;
         private FTPFileOSType OSType; //리눅스,윈도우 구분
@@ -475,10 +475,14 @@ namespace PELRORIO
         {
             if (commandSocket == null || !commandSocket.Connected)
             {
-                // Reconnects with fixed credentials and passive mode whenever the command socket
-                // is closed, to the host named by FTPHost in App.config. Every public operation
-                // runs this first.
-                Connect("ftpuser", "<FTP_PASSWORD>", ConfigurationManager.AppSettings["FTPHost"], 21, true);
+                // Reconnects with what the last Connect was given whenever the command socket is
+                // closed; before any Connect there is nothing to reconnect to. Every public
+                // operation runs this first.
+                if (remoteHost == null)
+                {
+                    throw new FTPException(FTPExceptionMsg.NOT_CONNECTED);
+                }
+                Connect(remoteUser, remotePass, remoteHost, remotePort, isPassMode);
             }
         }
 
@@ -660,9 +664,10 @@ namespace PELRORIO
                 }
 
                 input = new FileStream(filePath, FileMode.Open);
-                if (isREST)
+                if (beginByte > 0)
                 {
-                    // Reading starts at beginByte, where totBytes starts too.
+                    // Reading starts at beginByte, where totBytes starts too, whether or not REST
+                    // was accepted, because APPE appends either way.
                     input.Seek(beginByte, SeekOrigin.Begin);
                 }
 
@@ -874,6 +879,8 @@ namespace PELRORIO
                 connMessage = "";
 
                 this.remoteHost = remoteHost;
+                this.remoteUser = remoteUser;
+                this.remotePass = remotePass;
                 this.remotePort = remotePort;
                 this.isPassMode = isPassMode;
 
