@@ -152,10 +152,12 @@ namespace PELRORIO
             }
             catch (SocketException)
             {
+                socket.Close();
                 throw new FTPException(FTPExceptionMsg.INVAILD_HOST);
             }
             catch (IOException)
             {
+                socket.Close();
                 throw new FTPException(FTPExceptionMsg.CONNECT_FAIL);
             }
         }
@@ -217,9 +219,10 @@ namespace PELRORIO
             }
 
             // A zero-byte receive means the server closed the connection; the empty string goes
-            // back without updating retValue.
+            // back and retValue becomes 0, which no caller takes for a reply.
             if (mes == "")
             {
+                retValue = 0;
                 return mes;
             }
 
@@ -247,7 +250,7 @@ namespace PELRORIO
 
             // A reply is finished only when its last line is three digits followed by a space,
             // such as "226 Done". Continuation lines like "230-Welcome" keep reading.
-            if (mes.Length > 3 &&
+            if (lastmsg.Length > 3 &&
                 lastmsg.Substring(3, 1).Equals(" ") && Char.IsDigit(Char.Parse(lastmsg.Substring(0, 1))) &&
                 Char.IsDigit(Char.Parse(lastmsg.Substring(1, 1))) &&
                 Char.IsDigit(Char.Parse(lastmsg.Substring(2, 1))))
@@ -327,6 +330,7 @@ namespace PELRORIO
                     // instead.
                     if (!(retValue == 200 || retValue == 150)) //PORT를 해석하는 과정에서 200을 리턴해야함, 몇몇 FTP서버의 경우 비표준방식으로 150의 코드를
                     {
+                        listenSocket.Close();
                         throw new FTPException(FTPExceptionMsg.ERR_DATACONNECTION_OPEN);
                     }
                     sendCommand("LIST");
@@ -346,6 +350,7 @@ namespace PELRORIO
                 }
                 else if (!(retValue == 150 || retValue == 125)) //파일 전송이 가능한 상태일때 마지막 retValue가 150이어야함(혹은 125)
                 {
+                    (isPassMode ? dataSocket : listenSocket).Close();
                     throw new FTPException(FTPExceptionMsg.ERR_DATACONNECTION_OPEN);
                 }
 
@@ -652,6 +657,7 @@ namespace PELRORIO
                 }
                 if (!(retValue == 125 || retValue == 150))
                 {
+                    (isPassMode ? dataSocket : listenSocket).Close();
                     throw new FTPException(FTPExceptionMsg.ERR_DATACONNECTION_OPEN);
                 }
                 if (!isPassMode)
@@ -781,6 +787,7 @@ namespace PELRORIO
                 }
                 if (!(retValue == 125 || retValue == 150))
                 {
+                    (isPassMode ? dataSocket : listenSocket).Close();
                     throw new FTPException(FTPExceptionMsg.ERR_DATACONNECTION_OPEN);
                 }
                 if (!isPassMode)

@@ -113,6 +113,7 @@ namespace PELRORIO
 		/// <returns>An array of the file names, or null on error.</returns>
         public string[] GetFileList(string strType)
         {
+            FtpWebResponse response = null;
             try
             {
                 // The remote folder is hostName + "/data/" + id + "/" + type, the same layout used
@@ -125,7 +126,7 @@ namespace PELRORIO
 				request.Timeout = 10000;
 				request.Method = WebRequestMethods.Ftp.ListDirectory;
 
-				FtpWebResponse response = (FtpWebResponse)request.GetResponse();
+				response = (FtpWebResponse)request.GetResponse();
 
 				StreamReader reader = new StreamReader(response.GetResponseStream());
 				// RemoveEmptyEntries drops the empty piece after the final CRLF. An empty folder
@@ -140,7 +141,11 @@ namespace PELRORIO
 			catch (System.Exception ee)
 			{
                 // Errors are logged instead of thrown, and the method then falls through to return
-                // null.
+                // null. A response already obtained is closed with its connection.
+                if (response != null)
+                {
+                    response.Close();
+                }
                 exception(ee.ToString());
             }
 			return null;
