@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -66,10 +67,16 @@ public class ProgramTests
 	public void Search_lists_the_sheets_shows_the_first_and_another_sheet_loads_on_a_worker_thread()
 	{
 		new Inventory();
+		// An Excel that was running before the search is left running.
+		string excel = Path.Combine(Path.GetTempPath(), "EXCEL");
+		File.Copy("/bin/sleep", excel, true);
+		using(Process other = Process.Start(excel, "60"))
 		using(Form1 form = Open(new List<string>()))
 		{
 			List<string> shown = Search(form, Ui.Data("book.xls"), DialogResult.No);
 			Assert.Equal(new[] { "자동으로" }, shown.Select(s => s.Substring(0, 4)));
+			Assert.False(other.HasExited);
+			other.Kill();
 			ComboBox sheets = Ui.Find<ComboBox>(form, "Com");
 			Assert.Equal(new[] { "first", "second" }, sheets.Items.Cast<string>());
 			ListView grid = Ui.Find<ListView>(form, "Listview_excel");

@@ -752,14 +752,16 @@ namespace insert_excel
 					Tb_excel.Text = OFD.FileName;
 
 
+					System.Diagnostics.Process[] process_before = System.Diagnostics.Process.GetProcessesByName("EXCEL");
 					fill_listview();
 					try
 					{
-						// This ends every process named EXCEL, including ones this tool did not
-						// start.
+						// This ends the processes named EXCEL that started while the file was
+						// read, and leaves those that ran before.
 						System.Diagnostics.Process[] process_excel = System.Diagnostics.Process.GetProcessesByName("EXCEL");
 						foreach(System.Diagnostics.Process pr in process_excel)
-							pr.Kill();
+							if(!Array.Exists(process_before, b => b.Id == pr.Id))
+								pr.Kill();
 
 					}
 					catch(Exception eae)
@@ -803,9 +805,10 @@ namespace insert_excel
 									Listview_excel.Items.Clear();
 									Listview_excel.Columns.Clear();
 
+									Microsoft.Office.Interop.Excel.Application excelApp = null;
 									try
 									{
-										Microsoft.Office.Interop.Excel.Application excelApp = new Microsoft.Office.Interop.Excel.Application();
+										excelApp = new Microsoft.Office.Interop.Excel.Application();
 
 										excelApp.UserControl = true;
 										Microsoft.Office.Interop.Excel.Workbook workbook = excelApp.Workbooks.Open(Tb_excel.Text,
@@ -880,6 +883,9 @@ namespace insert_excel
 									catch(Exception eee)
 									{
 										exception(eee.ToString());
+										// A workbook that fails to open leaves Excel running.
+										if(excelApp != null)
+											excelApp.Quit();
 									}
 									try
 									{
@@ -1914,6 +1920,7 @@ namespace insert_excel
 			e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 			e.Graphics.DrawString("자료를 불러오는 중입니다.",this.Font,drawBucket,50,10);
 			e.Graphics.DrawString("잠시만 기다려 주십시요...",this.Font,drawBucket,50,28);
+			drawBucket.Dispose();
 
 		}
 
