@@ -28,6 +28,15 @@ public class ProgramTests
 		return list.Items[row].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray();
 	}
 
+	// A process named EXCEL, like a spreadsheet the user has open.
+	static Process Excel()
+	{
+		string excel = Path.Combine(Path.GetTempPath(), "EXCEL");
+		if(!File.Exists(excel))
+			File.Copy("/bin/sleep", excel);
+		return Process.Start(excel, "60");
+	}
+
 	static string[] Mappings(Form1 form)
 	{
 		return Ui.Find<ListView>(form, "Listview_office").Items.Cast<ListViewItem>().Select(i => i.Text + "=" + i.SubItems[1].Text).ToArray();
@@ -68,9 +77,7 @@ public class ProgramTests
 	{
 		new Inventory();
 		// An Excel that was running before the search is left running.
-		string excel = Path.Combine(Path.GetTempPath(), "EXCEL");
-		File.Copy("/bin/sleep", excel, true);
-		using(Process other = Process.Start(excel, "60"))
+		using(Process other = Excel())
 		using(Form1 form = Open(new List<string>()))
 		{
 			List<string> shown = Search(form, Ui.Data("book.xls"), DialogResult.No);
@@ -204,15 +211,20 @@ public class ProgramTests
 	}
 
 	[Fact]
-	public void Closing_stops_the_loading_thread()
+	public void Closing_stops_the_loading_thread_and_leaves_an_Excel_that_ran_before()
 	{
 		new Inventory();
-		Form1 form = Open(new List<string>());
-		Search(form, Ui.Data("book.xls"), DialogResult.No);
-		Ui.Find<ComboBox>(form, "Com").SelectedIndex = 1;
-		Thread loading = (Thread)Ui.Field(form, "th");
-		Assert.True(loading.IsAlive);
-		form.Close();
-		Assert.True(loading.Join(5000));
+		using(Process other = Excel())
+		{
+			Form1 form = Open(new List<string>());
+			Search(form, Ui.Data("book.xls"), DialogResult.No);
+			Ui.Find<ComboBox>(form, "Com").SelectedIndex = 1;
+			Thread loading = (Thread)Ui.Field(form, "th");
+			Assert.True(loading.IsAlive);
+			form.Close();
+			Assert.True(loading.Join(5000));
+			Assert.False(other.HasExited);
+			other.Kill();
+		}
 	}
 }

@@ -72,6 +72,8 @@ namespace insert_excel
 
 		private System.Windows.Forms.Panel Panel_wait;
 		Thread th;
+		// The EXCEL processes that ran before the last load began; they are never ended.
+		System.Diagnostics.Process[] process_before = System.Diagnostics.Process.GetProcessesByName("EXCEL");
 		private System.Windows.Forms.Button Button_all_add;
 		bool isXlsx;
 		private System.Windows.Forms.Button button1;
@@ -752,12 +754,11 @@ namespace insert_excel
 					Tb_excel.Text = OFD.FileName;
 
 
-					System.Diagnostics.Process[] process_before = System.Diagnostics.Process.GetProcessesByName("EXCEL");
 					fill_listview();
 					try
 					{
 						// This ends the processes named EXCEL that started while the file was
-						// read, and leaves those that ran before.
+						// read, and leaves those that ran before it.
 						System.Diagnostics.Process[] process_excel = System.Diagnostics.Process.GetProcessesByName("EXCEL");
 						foreach(System.Diagnostics.Process pr in process_excel)
 							if(!Array.Exists(process_before, b => b.Id == pr.Id))
@@ -805,6 +806,7 @@ namespace insert_excel
 									Listview_excel.Items.Clear();
 									Listview_excel.Columns.Clear();
 
+									process_before = System.Diagnostics.Process.GetProcessesByName("EXCEL");
 									Microsoft.Office.Interop.Excel.Application excelApp = null;
 									try
 									{
@@ -1939,7 +1941,8 @@ namespace insert_excel
 			{
 				System.Diagnostics.Process[] process_excel = System.Diagnostics.Process.GetProcessesByName("EXCEL");
 				foreach(System.Diagnostics.Process pr in process_excel)
-					pr.Kill();
+					if(!Array.Exists(process_before, b => b.Id == pr.Id))
+						pr.Kill();
 
 			}
 			catch(Exception eae)
