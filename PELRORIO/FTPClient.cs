@@ -48,7 +48,7 @@ namespace PELRORIO
 
     public class FTPClient
     {
-        private static int BLOCK_SIZE = 512; //512
+        private static int BLOCK_SIZE = 512;
         private MAIN Main;
         private byte[] buffer = new byte[BLOCK_SIZE];
 
@@ -280,7 +280,7 @@ namespace PELRORIO
                         // Removes CR and LF so a caller's argument cannot end the command early
                         // and inject a second one.
                         command = command.Replace("\r", "").Replace("\n", "");
-                        Byte[] cmdBytes = encoding.GetBytes((command + "\r\n").ToCharArray());
+                        Byte[] cmdBytes = encoding.GetBytes(command + "\r\n");
                         commandSocket.Send(cmdBytes, cmdBytes.Length, 0); //명령을 전송
 
                         // The password is masked only in the OnMessage echo; the bytes already
@@ -434,7 +434,7 @@ namespace PELRORIO
             bool isBackSlash = false;
             int blankCnt = 0;
 
-            foreach (char c in str.ToCharArray())
+            foreach (char c in str)
             {
                 if (c == ' ')
                 {

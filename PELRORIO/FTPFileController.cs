@@ -8,7 +8,7 @@ namespace PELRORIO
         {
             // Keeps up to and including the last '/' before any trailing slash. For "/a/b/", this
             // gives "/a/".
-            return path = path.Substring(0, path.TrimEnd('/').LastIndexOf("/") + 1);
+            return path.Substring(0, path.TrimEnd('/').LastIndexOf("/") + 1);
         }
         public static string MakeFullPath(string path, string name)
         {

@@ -247,7 +247,7 @@ namespace PELRORIO
                 returnValue = false;
                 // Only the message is kept, so the caller sees a plain Exception without the
                 // original type or stack trace.
-                throw new Exception(ex.Message.ToString());
+                throw new Exception(ex.Message);
             }
             finally
             {
@@ -332,7 +332,7 @@ namespace PELRORIO
             catch (Exception ex)
             {
                 returnValue = false;
-                throw new Exception(ex.Message.ToString());
+                throw new Exception(ex.Message);
             }
             finally
             {
@@ -424,10 +424,10 @@ namespace PELRORIO
 
                 // A delete that the server refuses throws a WebException here, and it is logged by
                 // the catch below.
-                FtpWebResponse response1 = (FtpWebResponse)ftp.GetResponse();
+                FtpWebResponse response = (FtpWebResponse)ftp.GetResponse();
                 
                 
-                response1.Close();
+                response.Close();
             }
             catch (System.Exception ee)
             {
@@ -440,16 +440,16 @@ namespace PELRORIO
 		/// time. The empty catch makes sure a failure while logging never escapes from the caller's
 		/// own catch block.
 		/// </summary>
-		private void exception(string ee)
+		private void exception(string message)
 		{
             try
             {
                 System.Data.DataSet dsLog = new DataSet();
-                System.IO.FileInfo fi = new System.IO.FileInfo(System.Windows.Forms.Application.StartupPath + "\\err_" + "pelrorio" + ".log");
+                System.IO.FileInfo fi = new System.IO.FileInfo(System.Windows.Forms.Application.StartupPath + "\\err_pelrorio.log");
 
                 if (fi.Exists)
                     dsLog.ReadXml(
-                        System.Windows.Forms.Application.StartupPath + "\\err_" + "pelrorio" + ".log");
+                        System.Windows.Forms.Application.StartupPath + "\\err_pelrorio.log");
 
                 // A missing or new log file gives a DataSet without the table or column, so both
                 // are created on demand.
@@ -462,11 +462,11 @@ namespace PELRORIO
                 System.Data.DataRow dr = dsLog.Tables["log"].NewRow();            
                 // Each entry holds the local time, then a newline, then the full exception text.
                 dr["list"] = System.DateTime.Now.ToString() +
-                    "\n" + ee;
+                    "\n" + message;
                 dsLog.Tables["log"].Rows.Add(dr);
 
                 dsLog.WriteXml(
-                    System.Windows.Forms.Application.StartupPath + "\\err_" + "pelrorio" + ".log");
+                    System.Windows.Forms.Application.StartupPath + "\\err_pelrorio.log");
             }
             catch
             {

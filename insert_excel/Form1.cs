@@ -625,7 +625,7 @@ namespace insert_excel
 					if(item_check())
 					{
 						ListViewItem LI = new ListViewItem(Combo_o_cell.SelectedItem.ToString());
-						LI.SubItems.Add(Combo_o_item.SelectedItem.ToString().ToString());
+						LI.SubItems.Add(Combo_o_item.SelectedItem.ToString());
 						Listview_office.Items.Add(LI);
 					}
 					else
@@ -658,7 +658,7 @@ namespace insert_excel
 						{
 							if(Listview_excel.Items[a].SubItems[b].Text == Combo_o_item.Items[c].ToString())
 							{
-								ListViewItem LI = new ListViewItem(Listview_excel.Columns[b].Text.ToString());
+								ListViewItem LI = new ListViewItem(Listview_excel.Columns[b].Text);
 								LI.SubItems.Add(Combo_o_item.Items[c].ToString());
 								Listview_office.Items.Add(LI);
 								break;
@@ -713,8 +713,8 @@ namespace insert_excel
 	
 		private void Btn_excel_Click(object sender, System.EventArgs e)
 		{
-			OleDbEnumerator aef = new OleDbEnumerator();
-			aef.GetElements();
+			OleDbEnumerator enumerator = new OleDbEnumerator();
+			enumerator.GetElements();
 			try
 			{
 				OpenFileDialog OFD = new OpenFileDialog();
@@ -740,8 +740,6 @@ namespace insert_excel
                             isXlsx = true;
                             break;
 					}
-					
-					Btn_excel.Enabled = false;
 
 					Btn_excel.Enabled = false;
 					Btn_o_convert.Enabled = false;
@@ -902,7 +900,7 @@ namespace insert_excel
 											Listview_excel.Columns.Add(Convert.ToChar(i).ToString(),70,HorizontalAlignment.Center);
 										}
 										int count = 1;
-										ListViewItem LI = new ListViewItem(count.ToString());
+										ListViewItem LI;
 										for(int aa = 0 ; aa < dt.Rows.Count; aa++)
 										{
 											try
@@ -1319,7 +1317,7 @@ namespace insert_excel
 									// Names are zero-padded to three digits, e.g. field 2 becomes
 									// "@p002". They only label placeholders; binding follows add
 									// order.
-									Oledbcomm.Parameters.Add("@p" + aa1.ToString().PadLeft(3,Convert.ToChar("0")) ,temp);
+									Oledbcomm.Parameters.Add("@p" + aa1.ToString().PadLeft(3,'0') ,temp);
 									values = values + "," + temp;
 								}
 
@@ -1335,12 +1333,12 @@ namespace insert_excel
 									// max_count starts at 1. A start of 1 gives O0001, O0002 and
 									// so on. Padding only widens short numbers, so 10000 stays
 									// five digits.
-									Oledbcomm.Parameters.Add("@p" + Listview_office.Items.Count ,"O" +  (ConvertInt64(Textbox_startcode.Text) + max_count - 1).ToString().PadLeft(4,Convert.ToChar("0")));
+									Oledbcomm.Parameters.Add("@p" + Listview_office.Items.Count ,"O" +  (ConvertInt64(Textbox_startcode.Text) + max_count - 1).ToString().PadLeft(4,'0'));
 				                    
 								}
 								else
 								{
-									Oledbcomm.Parameters.Add("@p" + Listview_office.Items.Count,"P" +  (ConvertInt64(Textbox_startcode.Text) + max_count - 1).ToString().PadLeft(4,Convert.ToChar("0")));
+									Oledbcomm.Parameters.Add("@p" + Listview_office.Items.Count,"P" +  (ConvertInt64(Textbox_startcode.Text) + max_count - 1).ToString().PadLeft(4,'0'));
 
 									
 								}
@@ -1456,21 +1454,21 @@ namespace insert_excel
 				exception(eee.ToString());
 			}
 		}
-		private string convert_otype(string aa)
+		private string convert_otype(string type)
 		{
-			if(aa == "매입처")
+			if(type == "매입처")
 			{
 				return "1";
 			}
-			else if(aa == "매출처")
+			else if(type == "매출처")
 			{
 				return "2";
 			}
-			else if(aa == "매입매출처")
+			else if(type == "매입매출처")
 			{
 				return "3";
 			}
-			else if(aa == "고객")
+			else if(type == "고객")
 			{
 				return "4";
 			}
@@ -1739,11 +1737,11 @@ namespace insert_excel
 			try
 			{	
 				//환경파일이 있는지 체크한다. probe.xml 파일.
-				FI = new FileInfo(Application.StartupPath.ToString()+"\\probe.xml");
+				FI = new FileInfo(Application.StartupPath+"\\probe.xml");
 	
 				if(FI.Exists == true)
 				{
-					XmlTextReader reader = new XmlTextReader (Application.StartupPath.ToString()+"\\probe.xml");
+					XmlTextReader reader = new XmlTextReader (Application.StartupPath+"\\probe.xml");
 					reader.XmlResolver = null;
 					while (reader.Read())
 					{
@@ -1752,8 +1750,8 @@ namespace insert_excel
 							if(reader.Name == "select")
 							{
 								reader.Read();
-								if(reader.Value.ToString().Trim() != "")
-									select = reader.Value.ToString();
+								if(reader.Value.Trim() != "")
+									select = reader.Value;
 
 							}
 							else if ( reader.Name == "office")
@@ -1766,7 +1764,7 @@ namespace insert_excel
 									name_alist.Add(name);
 									office_num.Add(select);
 									reader.Read();
-									if(reader.Value.ToString().Trim() != "")
+									if(reader.Value.Trim() != "")
 									{
 										mdbpoint = reader.Value;
 									}					
@@ -1971,29 +1969,29 @@ namespace insert_excel
 		/// "0.0000" is taken as zero. Other text that is not an integer is parsed as a double and
 		/// rounded to even, so "2.5" gives 2 and "3.5" gives 4. Non-numeric text still throws.
 		/// </summary>
-		public   long ConvertInt64(string aaa)
+		public   long ConvertInt64(string value)
 		{
 			try
 			{
-				if(aaa == "0.0000")
+				if(value == "0.0000")
 				{
 					return 0;
 				}
 				else
 				{
-					return  Convert.ToInt64(aaa);
+					return  Convert.ToInt64(value);
 				}
 			}
 			catch
 			{
-				return  Convert.ToInt64(Convert.ToDouble(aaa));
+				return  Convert.ToInt64(Convert.ToDouble(value));
 			}
 		}
-		public  long ConvertInt64(double aaa)
+		public  long ConvertInt64(double value)
 		{
 			try
 			{
-				return Convert.ToInt64(aaa);
+				return Convert.ToInt64(value);
 			}
 			catch
 			{
@@ -2004,11 +2002,11 @@ namespace insert_excel
 		/// The value goes through ToString first, so text such as "12.0" fails integer parsing and
 		/// returns 0, and null also returns 0.
 		/// </summary>
-		public  long ConvertInt64(object aaa)
+		public  long ConvertInt64(object value)
 		{
 			try
 			{
-				return Convert.ToInt64(aaa.ToString());
+				return Convert.ToInt64(value.ToString());
 			}
 			catch
 			{
@@ -2017,7 +2015,7 @@ namespace insert_excel
 		}
 
 		// 오류가 발생했을 때 오류 내용을 로그 파일에 기록합니다.
-		private  void exception(string ee)
+		private  void exception(string message)
 		{
 			try
 			{	
@@ -2041,7 +2039,7 @@ namespace insert_excel
 				
 				DataRow dr = err_log.Tables["log"].NewRow();
 				
-				dr["list"]	        = DateTime.Now.ToString() + "\n" +  ee;
+				dr["list"]	        = DateTime.Now.ToString() + "\n" +  message;
 	
 				err_log.Tables["log"].Rows.Add(dr);
 				
